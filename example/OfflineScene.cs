@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class OfflineScene
+{
+    public static void build()
+    {
+        Board.build(false);
+    }
+}

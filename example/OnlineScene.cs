@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public static class OnlineScene
+{
+    public static void build()
+    {
+        Board.build(true);
+    }
+
+    public static Object dicePrefab()
+    {
+        return null;
+    }
+}
