@@ -262,6 +262,8 @@ namespace UnityEngine
         public static Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>>();
         internal static string sceneToLoad;
         public static string sceneName;
+        /// <summary>Scene loads so far; the example gives a new scene its first frame before the next command.</summary>
+        public static int loads;
         public static bool quit;
         /// <summary>Called at the start of every frame, before the scripts (the game server stand-in delivers its messages here).</summary>
         public static event Action beforeFrame;
@@ -398,7 +400,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                print("Exception in " + target.GetType().Name + "." + message + ": " + e.InnerException);
+                print("Exception in " + target.GetType().Name + "." + message + ": " + brief(e.InnerException));
             }
         }
 
@@ -417,6 +419,12 @@ namespace UnityEngine
             return list;
         }
 
+        static string brief(Exception e)
+        {
+            string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
+            return e.GetType().Name + ": " + e.Message + " " + at;
+        }
+
         internal static void step(Coroutine c)
         {
             if (c.done) return;
@@ -424,7 +432,7 @@ namespace UnityEngine
             try { more = c.routine.MoveNext(); }
             catch (Exception e)
             {
-                print("Exception in coroutine of " + c.owner.GetType().Name + ": " + e);
+                print("Exception in coroutine of " + c.owner.GetType().Name + ": " + brief(e));
                 more = false;
             }
             if (!more) { c.done = true; return; }
@@ -465,6 +473,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToList())
                 if (!go.destroyed && go.transform.parent == null && !go.kept) destroyNow(go);
             sceneName = name;
+            loads++;
             print("scene " + name);
             Action builder;
             if (!scenes.TryGetValue(name, out builder)) { print("no scene named " + name); return; }
