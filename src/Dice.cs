@@ -291,12 +291,12 @@ public class Dice : MonoBehaviour
         gameObject.GetComponent<SpriteRenderer> ().sprite = GameObject.Find (player.dicevalue + "_" + player.dicevalue).GetComponent<SpriteRenderer>().sprite;
 
         // With no legal move the run flag is cleared and the turn passes; with exactly one, it
-        // moves by itself.
+        // moves by itself, unless the player tapped it during the animation.
         if (noOptionThanDice) {
             //no option than dice
             player.resetCanRun ();
             mainBoardScript.nextPlayer ();
-        } else if (goti != null) {    
+        } else if (goti != null && !Dice.gotiTouched) {    
             //Found a target Goti, so start moving
             Dice.gotiTouched = true;
             goti.stepsToMove = player.dicevalue;

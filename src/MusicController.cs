@@ -38,17 +38,18 @@ public class MusicController : Singleton<MusicController> {
 	}
 
 	/// <summary>
-	/// Flips the in-memory flag and stores 1 or 0 under "sound".
+	/// Flips the in-memory flag and stores 1 or 0 under Controller.SOUND_ENABLED, the key the menu
+	/// reads.
 	/// </summary>
 	public static bool toggleSound(){
 		sound = !sound;
-		PlayerPrefs.SetInt ("sound", sound ? 1 : 0);
+		PlayerPrefs.SetInt (Controller.SOUND_ENABLED, sound ? 1 : 0);
 		return sound;
 	}
 
 	public static bool toggleMusic(){
 		music = !music;
-		PlayerPrefs.SetInt ("music", music ? 1 : 0);
+		PlayerPrefs.SetInt (Controller.MUSIC_ENABLED, music ? 1 : 0);
 		return music;
 	}
 }

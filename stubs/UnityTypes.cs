@@ -174,8 +174,10 @@ namespace UnityEngine
             get { return networkOn ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
         }
         public static void OpenURL(string url) { Engine.print("open " + url); }
+        /// <summary>Preferences are written on quit, as Unity does.</summary>
         public static void Quit()
         {
+            PlayerPrefs.Save();
             Engine.print("quit");
             Engine.quit = true;
         }

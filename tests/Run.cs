@@ -16,6 +16,8 @@ public class Run
     public Run(string dataFolder = null)
     {
         data = dataFolder ?? Path.Combine(Path.GetTempPath(), "ludo-test-" + Guid.NewGuid().ToString("N"));
+        // The last test's objects go first, so what they print on going is not this run's output.
+        Engine.reset();
         Engine.output = s => output.Add(s);
         UnityEngine.Random.InitState(1);
         Program.start(data);
