@@ -37,6 +37,8 @@ public static class Program
         {
             run(line);
         }
+        // The app is closed: preferences are written, as Unity does on quit.
+        PlayerPrefs.Save();
     }
 
     /// <summary>Finds an object by name or path, active or not.</summary>
@@ -89,7 +91,11 @@ public static class Program
             case "remote": remote(words); break;
             default: Engine.print("unknown command " + words[0]); break;
         }
+        int loads = Engine.loads;
         Engine.frame();
+        // A scene loaded at the end of that frame starts (Start) before the next command, as a
+        // user can only tap what is shown.
+        if (Engine.loads != loads) Engine.frame();
     }
 
     static void tap(string name)
@@ -130,14 +136,19 @@ public static class Program
         {
             switch (w[1])
             {
-                case "create": PhotonServer.remoteCreate(w[2], w[3], w[4], int.Parse(w[5])); break;
-                case "join": PhotonServer.remoteJoin(w[2], w[3], int.Parse(w[4])); break;
-                case "roll": PhotonServer.remoteRoll(w[2], int.Parse(w[3])); break;
+                case "create": PhotonServer.remoteCreate(w[2], w[3], w[4], int.Parse(w[5]), OnlineScene.spawn(w[4])); break;
+                case "join": PhotonServer.remoteJoin(w[2], w[3], int.Parse(w[4]), OnlineScene.spawn(w[3])); break;
+                case "roll":
                 case "move":
                     {
-                        GameObject dice = PhotonServer.remoteDice(w[2]);
+                        // That device rolls only on its turn, and moves a goti only after its roll.
+                        GameObject go = PhotonServer.remoteDice(w[2]);
+                        DiceNetworked dice = go == null ? null : go.GetComponent<DiceNetworked>();
                         if (dice == null) Engine.print("no dice of " + w[2]);
-                        else PhotonServer.remoteMove(w[2], w[3], dice.GetComponent<DiceNetworked>().player.dicevalue);
+                        else if (dice.networkManager.currentPlayer != dice.turnNumber) Engine.print("not " + w[2] + "'s turn");
+                        else if (w[1] == "roll") PhotonServer.remoteRoll(w[2], int.Parse(w[3]));
+                        else if (dice.player.dicevalue == 0) Engine.print(w[2] + " has not rolled");
+                        else PhotonServer.remoteMove(w[2], w[3], dice.player.dicevalue);
                         break;
                     }
                 case "start": PhotonServer.remoteStart(); break;

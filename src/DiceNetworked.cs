@@ -87,11 +87,14 @@ public class DiceNetworked : Photon.MonoBehaviour {
         if (player.reachedAll) {
             Debug.Log("winner");
             networkManager.wonPostions.Add(color);
-            networkManager.playing.Remove(PhotonNetwork.player);
+            // playing holds seat positions: the finished seat gets no more turns.
+            networkManager.playing.Remove(turnNumber);
             trophyObject.GetComponent<SpriteRenderer>().sprite = GameObject.Find("trophy"
                 + networkManager.wonPostions.Count).GetComponent<SpriteRenderer>().sprite;
             trophyObject.SetActive(true);
-            Destroy(this);
+            // Disabled, not destroyed: NetworkManager sends a client whose own dice is gone to
+            // the menu, and a finished player stays to see the ranking.
+            enabled = false;
             return;
         }
 

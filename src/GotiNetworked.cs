@@ -281,17 +281,12 @@ public class GotiNetworked : MonoBehaviour
                         reached = true;
                         player.reachedCount++;
                         GameObject.Find(color + "reachedholder").GetComponent<SpriteRenderer>().sprite = GameObject.Find("reached" + player.reachedCount).GetComponent<SpriteRenderer>().sprite;
-                        // Fourth goti home ends this player's game; DiceNetworked records the
-                        // place. A finished player gets no more turns, so its position leaves the
-                        // turn list (kept when it is the last one, else changeCurrentCount never
-                        // ends) and the turn passes on.
+                        // Fourth goti home ends this player's game and the turn passes on;
+                        // DiceNetworked records the place and takes the seat out of the turn list.
                         if (player.reachedCount == 4) {
                             player.reachedAll = true;
                             killedSomeone = false;
                             keepTurn = false;
-                            if (networkManager.playing.Count > 1) {
-                                networkManager.playing.Remove(networkManager.currentPlayer);
-                            }
                         }
                     }
 

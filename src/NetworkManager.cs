@@ -304,6 +304,8 @@ public class NetworkManager : Photon.MonoBehaviour
 					img = firstplaceImage;
 					path = "firstplace";
 					GameObject.Find("Canvas/BoardOverPanel/" + path + "-trophy").transform.FindChild("Text").GetComponent<Text>().text = "winner";
+					// The share says "NAME Won!".
+					wonPlayername = "" + PhotonNetwork.room.CustomProperties[color];
 
 
                     
@@ -338,7 +340,8 @@ public class NetworkManager : Photon.MonoBehaviour
 				GameObject img = null;
 				string path = null;
 
-				// Colours that no player ever wrote into the room properties get no row.
+				// Colours that no player ever wrote into the room properties get no row and take no
+				// place.
 				if (PhotonNetwork.room.CustomProperties.ContainsKey(color)) {
 					if (count == 2) {
 						img = secondplaceImage;
@@ -357,8 +360,8 @@ public class NetworkManager : Photon.MonoBehaviour
 					GameObject.Find("Canvas/BoardOverPanel/" + path + "-trophy").transform.FindChild("Text").GetComponent<Text>().text = "looser";
 					GameObject.Find("Canvas/BoardOverPanel/" + path + "-name").gameObject.SetActive(true);
 					GameObject.Find("Canvas/BoardOverPanel/" + path + "-name").GetComponent<Text>().text = "" + PhotonNetwork.room.CustomProperties[color];
+					count++;
 				}
-				count++;
 			}
 
 		}
@@ -509,13 +512,13 @@ public class NetworkManager : Photon.MonoBehaviour
     
 	/// <summary>
 	/// Rebuilds the turn positions from the room's players and leaves out anyone whose roomleft
-	/// flag is true.
+	/// flag is true or whose colour has finished (a leaver's rebuild must not give it turns again).
 	/// </summary>
 	void resetTurnList ()
 	{
 		playing.Clear();
 		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
-			if (player.CustomProperties.ContainsKey(ROOM_LEFT_KEY) && ((bool)player.CustomProperties[ROOM_LEFT_KEY])) {
+			if (player.CustomProperties.ContainsKey(ROOM_LEFT_KEY) && ((bool)player.CustomProperties[ROOM_LEFT_KEY]) || wonPostions.Contains(player.CustomProperties["color"])) {
 				continue;
 			}
 			playing.Add((int)player.CustomProperties["position"]);

@@ -340,14 +340,25 @@ public static class PhotonServer
             go.name = i.prefab + "(Clone)";
             go.transform.position = i.position;
             go.transform.rotation = i.rotation;
-            PhotonView view = go.GetComponent<PhotonView>() ?? go.AddComponent<PhotonView>();
-            view.viewID = ++lastViewId;
-            view.owner = i.owner;
-            view.instantiationData = i.data;
+            if (go.GetComponent<PhotonView>() == null) go.AddComponent<PhotonView>();
+            // Every view of the prefab, its children's too, is the instantiating player's.
+            foreach (PhotonView view in viewsIn(go))
+            {
+                view.viewID = ++lastViewId;
+                view.owner = i.owner;
+                view.instantiationData = i.data;
+            }
             if (!i.owner.IsLocal) go.name = i.owner.NickName;
         });
         i.built = go;
         return go;
+    }
+
+    static List<PhotonView> viewsIn(GameObject go)
+    {
+        List<PhotonView> list = new List<PhotonView>(go.GetComponents<PhotonView>());
+        foreach (Transform child in go.transform) list.AddRange(viewsIn(child.gameObject));
+        return list;
     }
 
     /// <summary>On joining, the dice of the players already there are built.</summary>
@@ -357,22 +368,23 @@ public static class PhotonServer
             if (i.built == null) build(i);
     }
 
+    /// <summary>The remote player of that name, one in this device's room first.</summary>
     static PhotonPlayer remote(string name)
     {
-        PhotonPlayer p = remotes.FirstOrDefault(r => r.NickName == name);
+        PhotonPlayer p = remotes.Where(r => r.NickName == name).OrderBy(r => roomOf(r) != null && roomOf(r) == PhotonNetwork.room ? 0 : 1).FirstOrDefault();
         if (p == null) Engine.print("no remote player " + name);
         return p;
     }
 
-    /// <summary>A seated player: its properties, the room's colour-to-name entry and its dice.</summary>
-    static void seat(Room r, PhotonPlayer p, string colour, int position)
+    /// <summary>A seated player: its properties, the room's colour-to-name entry and its dice, at the seat's spawn place.</summary>
+    static void seat(Room r, PhotonPlayer p, string colour, int position, Vector3 place)
     {
         p.CustomProperties["position"] = position;
         p.CustomProperties["color"] = colour;
         p.CustomProperties["name"] = p.NickName;
         p.CustomProperties["roomleft"] = false;
         r.CustomProperties[colour] = p.NickName;
-        Instantiation i = new Instantiation { prefab = "dice", data = new object[] { "" + position, colour }, owner = p };
+        Instantiation i = new Instantiation { prefab = "dice", position = place, rotation = Quaternion.identity, data = new object[] { "" + position, colour }, owner = p };
         r.instantiated.Add(i);
         if (r.players.Contains(PhotonNetwork.player))
         {
@@ -387,17 +399,17 @@ public static class PhotonServer
             if (view.owner == null) view.runRpc(method, new object[0]);
     }
 
-    public static void remoteCreate(string roomName, string name, string colour, int position)
+    public static void remoteCreate(string roomName, string name, string colour, int position, Vector3 place)
     {
         PhotonPlayer p = new PhotonPlayer { NickName = name };
         if (rooms.ContainsKey(roomName)) { Engine.print("room " + roomName + " exists"); return; }
         remotes.Add(p);
         Room r = create(roomName, new RoomOptions { IsVisible = false, MaxPlayers = 4 }, p);
-        seat(r, p, colour, position);
+        seat(r, p, colour, position, place);
     }
 
     /// <summary>A remote player joins the room that this device is in.</summary>
-    public static void remoteJoin(string name, string colour, int position)
+    public static void remoteJoin(string name, string colour, int position, Vector3 place)
     {
         Room r = PhotonNetwork.room;
         if (r == null) { Engine.print("not in a room"); return; }
@@ -405,7 +417,7 @@ public static class PhotonServer
         string error = join(r.Name, p);
         if (error != null) { Engine.print(error); return; }
         remotes.Add(p);
-        seat(r, p, colour, position);
+        seat(r, p, colour, position, place);
     }
 
     static PhotonView diceOf(PhotonPlayer p)
