@@ -64,5 +64,25 @@ public static class Build
         return go;
     }
 
+    /// <summary>
+    /// The results panel, hidden until the board is over: the trophies (with their Text) and names
+    /// that the scripts find by path in it are active within it; the four place images, held in
+    /// fields, are hidden and returned.
+    /// </summary>
+    public static GameObject[] resultsPanel(GameObject canvas)
+    {
+        string[] places = { "first", "second", "third", "fourth" };
+        GameObject panel = inactive(obj("BoardOverPanel", canvas));
+        GameObject[] images = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            text("Text", obj(places[i] + "place-trophy", panel));
+            text(places[i] + "place-name", panel);
+            images[i] = inactive(obj(places[i] + (i == 3 ? "PlaceImage" : "placeImage"), panel));
+            images[i].AddComponent<Image>();
+        }
+        return images;
+    }
+
     public static AudioClip clip(string name) { return new AudioClip(name); }
 }

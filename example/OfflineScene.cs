@@ -5,8 +5,6 @@ using UnityEngine.UI;
 
 public static class OfflineScene
 {
-    static readonly string[] places = { "first", "second", "third", "fourth" };
-
     public static void build()
     {
         Board.build(false);
@@ -40,17 +38,8 @@ public static class OfflineScene
         board.nameEnterGoButton = Build.button("nameEnterGoButton", board.nameEnterPanel, board.enterNameAndStartGame);
         Build.button("closeEnterNamePanel", board.nameEnterPanel, board.closeEnterNamePanel);
 
-        // Shown when the board is over. The trophies and names are found in it, so they are active
-        // within it; the place images are held in fields and shown one by one.
-        board.boardOverPanel = Build.inactive(Build.obj("BoardOverPanel", canvas));
-        GameObject[] images = new GameObject[4];
-        for (int i = 0; i < 4; i++)
-        {
-            Build.text("Text", Build.obj(places[i] + "place-trophy", board.boardOverPanel));
-            Build.text(places[i] + "place-name", board.boardOverPanel);
-            images[i] = Build.inactive(Build.obj(places[i] + (i == 3 ? "PlaceImage" : "placeImage"), board.boardOverPanel));
-            images[i].AddComponent<Image>();
-        }
+        GameObject[] images = Build.resultsPanel(canvas);
+        board.boardOverPanel = images[0].transform.parent.gameObject;
         board.firstplaceImage = images[0];
         board.secondplaceImage = images[1];
         board.thirdplaceImage = images[2];

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 
 public static class OnlineScene
 {
-    static readonly string[] places = { "first", "second", "third", "fourth" };
     /// <summary>NetworkManager's spawn positions and trophyObjects go by seat: yellow, red, green, blue.</summary>
     static readonly string[] seats = { "yellow", "red", "green", "blue" };
 
@@ -146,15 +145,8 @@ public static class OnlineScene
     /// <summary>The ranking, found by path under Canvas/BoardOverPanel while it shows.</summary>
     static void results(NetworkManager nm, GameObject canvas)
     {
-        nm.boardOverPanel = Build.inactive(Build.obj("BoardOverPanel", canvas));
-        GameObject[] images = new GameObject[4];
-        for (int i = 0; i < 4; i++)
-        {
-            Build.text("Text", Build.obj(places[i] + "place-trophy", nm.boardOverPanel));
-            Build.text(places[i] + "place-name", nm.boardOverPanel);
-            images[i] = Build.inactive(Build.obj(places[i] + (i == 3 ? "PlaceImage" : "placeImage"), nm.boardOverPanel));
-            images[i].AddComponent<Image>();
-        }
+        GameObject[] images = Build.resultsPanel(canvas);
+        nm.boardOverPanel = images[0].transform.parent.gameObject;
         nm.firstplaceImage = images[0];
         nm.secondplaceImage = images[1];
         nm.thirdplaceImage = images[2];

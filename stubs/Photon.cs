@@ -102,7 +102,6 @@ public class PhotonStream
 {
     Queue<object> data;
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
     internal List<object> written = new List<object>();
     internal PhotonStream(bool writing, IEnumerable<object> incoming)
     {

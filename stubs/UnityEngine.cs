@@ -64,7 +64,6 @@ namespace UnityEngine
         internal bool kept;
         bool active = true;
         public Transform transform { get; private set; }
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -94,17 +93,6 @@ namespace UnityEngine
             return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() where T : Component
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return null;
-        }
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -137,11 +125,9 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -157,7 +143,6 @@ namespace UnityEngine
                 if (gameObject != null && gameObject.activeInHierarchy) Engine.send(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class Transform : Component, IEnumerable
@@ -182,8 +167,6 @@ namespace UnityEngine
             position = world;
         }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
 
         /// <summary>World position: the parent's position plus the local one (parents are not rotated or scaled here).</summary>
         public Vector3 position
@@ -239,7 +222,6 @@ namespace UnityEngine
         {
             foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
         public static void print(object message) { Debug.Log(message); }
     }
 

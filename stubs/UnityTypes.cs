@@ -23,7 +23,6 @@ namespace UnityEngine
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) : this(x, y, 0) { }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -90,7 +89,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time;
-        public static float deltaTime { get { return Engine.frameTime; } }
         public static float fixedDeltaTime { get { return Engine.frameTime; } }
     }
 
@@ -106,7 +104,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.print("" + message); }
-        public static void LogError(object message) { Engine.print("error: " + message); }
     }
 
     /// <summary>Preferences in a file in Application.persistentDataPath, loaded on first use and written by Save.</summary>
@@ -147,10 +144,8 @@ namespace UnityEngine
             string v;
             return all.TryGetValue(key, out v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
         }
-        public static bool HasKey(string key) { return all.ContainsKey(key); }
         public static void SetInt(string key, int value) { all[key] = "i:" + value; }
         public static void SetString(string key, string value) { all[key] = "s:" + value.Replace("\n", " "); }
-        public static void DeleteAll() { all.Clear(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -236,8 +231,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
-        public void AddForce(Vector3 force) { velocity = velocity + force / mass * Time.fixedDeltaTime; }
+        /// <summary>A body of unit mass.</summary>
+        public void AddForce(Vector3 force) { velocity = velocity + force * Time.fixedDeltaTime; }
         internal void fixedStep() { transform.position = transform.position + velocity * Time.fixedDeltaTime; }
     }
 
@@ -375,7 +370,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool mute;
-        public bool loop = true;
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
@@ -388,7 +382,6 @@ namespace UnityEngine
     {
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
     }
 
     /// <summary>A device's part: keeps an intent's action, type and extras; startActivity prints the chooser's intent.</summary>
@@ -450,8 +443,6 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Assertions
 {
-    public static class Assert
-    {
-        public static void IsTrue(bool condition) { if (!condition) Debug.LogError("assertion failed"); }
-    }
+    /// <summary>The scripts only name the namespace.</summary>
+    public static class Assert { }
 }
