@@ -1,5 +1,5 @@
 // Helpers for the scene builders: objects, sprites, buttons, texts, input fields and panels,
-// named as DESIGN.md says.
+// named as the README's naming rule says.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -24,7 +24,8 @@ public static class OfflineScene
 
         board.panel = Build.inactive(Build.obj("panel", canvas));
         Build.button("toggleSound", board.panel, () => MusicController.toggleSound());
-        Build.button("toggleMusic", board.panel, () => MusicController.toggleMusic());
+        // As the menu's toggle does, the kept MusicController reloads its flags, so the music mutes at once.
+        Build.button("toggleMusic", board.panel, () => { MusicController.toggleMusic(); MusicController.instance.checkSound = true; });
         Build.button("tooglePanel", board.panel, board.tooglePanel);
 
         // MainBoard.Start shows it unless replaying; the fields are found by path while it shows.

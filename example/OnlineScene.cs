@@ -85,6 +85,7 @@ public static class OnlineScene
         nm.retryButton = Build.button("retryButton", nm.loadingPanel, nm.retryConnectionToPhoton);
         nm.createRoomButton = Build.button("createRoomButton", nm.loadingPanel, nm.openCreateGamePanel);
         nm.joinRoomInputButton = Build.button("joinRoomInputButton", nm.loadingPanel, pm.openJoinGameInputPanel);
+        Build.button("gotoSelectScreen", nm.loadingPanel, nm.gotoSelectScreen);
 
         nm.createGamePanel = Build.panel("createGamePanel", nm.loadingPanel);
         nm.roomNameHolder = Build.text("roomNameHolder", nm.createGamePanel);

@@ -146,8 +146,14 @@ public static class Program
                         DiceNetworked dice = go == null ? null : go.GetComponent<DiceNetworked>();
                         if (dice == null) Engine.print("no dice of " + w[2]);
                         else if (dice.networkManager.currentPlayer != dice.turnNumber) Engine.print("not " + w[2] + "'s turn");
-                        else if (w[1] == "roll") PhotonServer.remoteRoll(w[2], int.Parse(w[3]));
+                        else if (w[1] == "roll")
+                        {
+                            // As that device's own roll does before it sends the number.
+                            DiceNetworked.gotiTouched = false;
+                            PhotonServer.remoteRoll(w[2], int.Parse(w[3]));
+                        }
                         else if (dice.player.dicevalue == 0) Engine.print(w[2] + " has not rolled");
+                        else if (DiceNetworked.gotiTouched) Engine.print(w[2] + " has already moved");
                         else PhotonServer.remoteMove(w[2], w[3], dice.player.dicevalue);
                         break;
                     }

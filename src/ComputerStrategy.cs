@@ -4,7 +4,7 @@ using System;
 public class ComputerStrategy {
     public static bool calculating = false;
     /// <summary>
-    /// Priority order is to open an unopened pawn when allowed, then exact finish at 57, then past
+    /// Priority order is to open an unopened pawn when allowed, then exact finish at 56, then past
     /// square 52, then a capture on an unsafe square. Otherwise it picks the open pawn with most
     /// moves, or null. calculating is set here and never cleared.
     /// </summary>
@@ -28,7 +28,7 @@ public class ComputerStrategy {
                     return goti;
                 }
                 else if (goti.isOpen) {
-                    if(goti.totalMoves+diceValue== 57)
+                    if(goti.totalMoves+diceValue== 56)
                     {
                         return goti;
                     }

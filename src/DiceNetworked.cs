@@ -57,7 +57,7 @@ public class DiceNetworked : Photon.MonoBehaviour {
             if (paused) {
                 pauseStart = DateTime.Now;
             } else {
-                pauseTime = (DateTime.Now - pauseStart).TotalSeconds;
+                pauseTime += (DateTime.Now - pauseStart).TotalSeconds;
             }
             photonView.RPC("pauseRpc", PhotonTargets.OthersBuffered, pauseTime,
                 ispaused);

@@ -287,6 +287,18 @@ public class OfflineTests
     }
 
     [Fact]
+    public void aComputerTakesTheExactFinishFirst()
+    {
+        Run run = game("cp");
+        Goti finisher = place(run, "yellow_1", 54);
+        place(run, "yellow_2", 4);
+        Goti victim = place(run, "green_1", 45);
+        run.type("seed 1", "wait 3");   // 2 finishes yellow_1 or captures with yellow_2
+        Assert.True(finisher.reached);
+        Assert.True(victim.isOpen);
+    }
+
+    [Fact]
     public void j18_resultsShareReplayAndHome()
     {
         Run run = game("pc");
@@ -330,6 +342,7 @@ public class OfflineTests
         Assert.True(run.find("panel").activeSelf);
         run.type("tap toggleSound", "tap toggleMusic", "tap tooglePanel");
         Assert.False(MainBoard.paused);
+        Assert.True(music.mute);
         roll(run, "yellow", 2, 0.5f);
         Assert.False(run.printed("sound roll"));
 

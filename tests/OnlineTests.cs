@@ -107,6 +107,9 @@ public class OnlineTests : IDisposable
         Assert.Equal("online", run.get<Image>("statusImage").sprite.name);
         Assert.False(shown(run, "statusText"));
         Assert.True(shown(run, "createRoomButton") && shown(run, "joinRoomInputButton") && shown(run, "editProfileButton"));
+        run.type("tap gotoSelectScreen");
+        Assert.Equal("selectmode", Engine.sceneName);
+        Assert.False(PhotonNetwork.connected);
 
         // Unreachable for 10 s: in the lobby the connection is retried, in a game the player goes home.
         run = lobby().type("network off", "wait 9.5");
@@ -336,6 +339,12 @@ public class OnlineTests : IDisposable
     public void theTimerPassesTheTurnAfterTwentySeconds()
     {
         Run run = hosted("Bob red 2");
+        // Two pauses of 1.5 s in the turn: both are added to its 20 s.
+        run.type("pause on");
+        Thread.Sleep(1500);
+        run.type("pause off", "pause on");
+        Thread.Sleep(1500);
+        run.type("pause off");
         Thread.Sleep(19000);
         run.type("wait 0.1");
         Assert.True(shown(run, "yellowArrow"));
