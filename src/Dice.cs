@@ -369,8 +369,12 @@ public class Dice : MonoBehaviour
 
                     done = true;
 
-                } catch (Exception ex) {
+                } catch (GotiExistOnBlockException ex) {
                     Debug.Log("reset called ");
+                    // A six refused for its blocked target does not count towards three in a row.
+                    if (generatedDiceNumber == 6 && sixCount <= 2) {
+                        sixCount--;
+                    }
                     generatedDiceNumber =  UnityEngine.Random.Range (1, 7);
                     player.dicevalue = generatedDiceNumber;
                     done = false;

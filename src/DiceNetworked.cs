@@ -154,8 +154,12 @@ public class DiceNetworked : Photon.MonoBehaviour {
                             }
                             isNumberOk(number);
                             canAssign = true;
-                        } catch (Exception) {
+                        } catch (GotiExistOnBlockException) {
                             Debug.Log("reset called ");
+                            // A six refused for its blocked target does not count towards three in a row.
+                            if (number == 6 && sixCount <= 2) {
+                                sixCount--;
+                            }
                             number = Random.Range(1, 7);
                             canAssign = false;
                         }
@@ -272,6 +276,8 @@ public class DiceNetworked : Photon.MonoBehaviour {
     }
 
     IEnumerator<YieldInstruction> enableAnimation(int number) {
+        // A buffered roll may arrive before the first Update.
+        diceAnimator = GetComponent<Animator>();
         diceAnimator.enabled = true;
         yield return new WaitForSeconds(.3f);
         diceAnimator.enabled = false;

@@ -70,6 +70,11 @@ public class GooglePlayManager : MonoBehaviour
         // The 1x1 size is a placeholder; LoadImage resizes the texture to the decoded image.
         Texture2D destTex = new Texture2D(1, 1);
         destTex.LoadImage(System.Convert.FromBase64String(imageData));
+        // The last load's texture is released; the built-in black one is shared.
+        if (playImageHolder.texture != Texture2D.blackTexture)
+        {
+            Destroy(playImageHolder.texture);
+        }
         playImageHolder.texture = destTex;
     }
 

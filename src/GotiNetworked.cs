@@ -113,11 +113,11 @@ public class GotiNetworked : MonoBehaviour
                 numberToFind = numberToFind - 52;
             }
 
-            // Same test as Goti: the current totalMoves, not the total after the roll.
-            if (totalMoves == 56) {
+            // Same test as Goti: the total after the roll.
+            if (totalMoves + diceValue == 56) {
                 obj.Append(color);
                 obj.Append("-final");
-            } else if (totalMoves > 50) {
+            } else if (totalMoves + diceValue > 50) {
                 obj.Append(color);
                 obj.Append(numberToFind);
             } else {

@@ -309,9 +309,9 @@ public class NetworkManager : Photon.MonoBehaviour
 
 
                     
-					// Only the first place reports a score, and only where this view is locally
-					// owned and the user is signed in. Each win adds a score of 1.
-					if (photonView.isMine && Social.localUser.authenticated) {
+					// Only the first place reports a score, from the winner's own client when the
+					// user is signed in. Each win adds a score of 1.
+					if (color.Equals(PhotonNetwork.player.CustomProperties["color"]) && Social.localUser.authenticated) {
 						Social.ReportScore(1, LEADERBOARD_ID, (bool success) => {
 							Debug.Log("scrore updated");
 						});
@@ -555,9 +555,9 @@ public class NetworkManager : Photon.MonoBehaviour
 			createRequest = false;
 			isLoading = true;
 			createRoomLoading.SetActive(true);
-			// The room is unlisted and holds up to four players. It is reached only by its
-			// six-digit name.
-			options = new RoomOptions() { IsVisible = false, MaxPlayers = 4, IsOpen = true };
+			// The room is listed, so ifRoomExist sees its name, and holds up to four players. It
+			// is reached only by its six-digit name.
+			options = new RoomOptions() { IsVisible = true, MaxPlayers = 4, IsOpen = true };
     
 			PhotonNetwork.CreateRoom(roomNameHolder.text, options, TypedLobby.Default);
 		} else if (joinRequest) {
@@ -590,7 +590,7 @@ public class NetworkManager : Photon.MonoBehaviour
 		} else if (!isLoading) {
 			createRoomLoading.SetActive(true);
 			isLoading = true;
-			options = new RoomOptions() { IsVisible = false, MaxPlayers = 4, IsOpen = true };
+			options = new RoomOptions() { IsVisible = true, MaxPlayers = 4, IsOpen = true };
     
 			PhotonNetwork.CreateRoom(roomNameHolder.text, options, TypedLobby.Default);
 		}
@@ -923,7 +923,7 @@ public class NetworkManager : Photon.MonoBehaviour
 		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
     
 		intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
-		intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject>("setType", "image/png");
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), wonPlayername + " Won!");
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), wonPlayername + " Won!");

@@ -403,7 +403,7 @@ public static class PhotonServer
         PhotonPlayer p = new PhotonPlayer { NickName = name };
         if (rooms.ContainsKey(roomName)) { Engine.print("room " + roomName + " exists"); return; }
         remotes.Add(p);
-        Room r = create(roomName, new RoomOptions { IsVisible = false, MaxPlayers = 4 }, p);
+        Room r = create(roomName, new RoomOptions { IsVisible = true, MaxPlayers = 4 }, p);
         seat(r, p, colour, position, place);
     }
 

@@ -326,6 +326,8 @@ namespace UnityEngine
         {
             if (ReferenceEquals(o, null) || o.destroyed) return;
             GameObject go = o as GameObject;
+            // An asset, such as a texture, is only marked gone.
+            if (go == null && !(o is Component)) { o.destroyed = true; return; }
             if (go == null)
             {
                 Component c = (Component)o;

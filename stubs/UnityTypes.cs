@@ -290,13 +290,18 @@ namespace UnityEngine
             this.height = height;
             pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
         }
+        static Texture2D black;
+        /// <summary>One shared built-in texture, as in Unity.</summary>
         public static Texture2D blackTexture
         {
             get
             {
-                Texture2D t = new Texture2D(4, 4);
-                t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray());
-                return t;
+                if (black == null)
+                {
+                    black = new Texture2D(4, 4);
+                    black.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray());
+                }
+                return black;
             }
         }
         public Color[] GetPixels(int x, int y, int w, int h)

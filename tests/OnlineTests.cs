@@ -234,7 +234,7 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void twoPlayerRankingScoresSharesAndGoesHome() // J26, J28's reported score
+    public void twoPlayerRankingScoresSharesAndGoesHome() // J26
     {
         Run run = lobby().type("tap connectButton", "tap createRoomButton", "tap createRoom", "remote join Bob red 2",
             "tap startGameButton", "wait 0.1");
@@ -256,7 +256,8 @@ public class OnlineTests : IDisposable
         run.type("tap gotoHome");
         Assert.Equal("selectmode", Engine.sceneName);
         run.type("tap openOnlineMode", "wait 2");
-        Assert.Equal("1", text(run, "scroreText"));
+        // Bob won, so Ann's device, the master's, reports no score.
+        Assert.Equal("0", text(run, "scroreText"));
     }
 
     [Fact]
@@ -374,9 +375,10 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void threePlayerRankingKeepsTheFirstFinisherOnTheBoard()
+    public void threePlayerRankingKeepsTheFirstFinisherOnTheBoard() // and J28's reported score
     {
-        Run run = hosted("Bob red 2", "Carol green 1");
+        Run run = lobby().type("tap connectButton", "tap createRoomButton", "tap createRoom", "remote join Bob red 2",
+            "remote join Carol green 1", "tap startGameButton", "wait 0.1");
         nearHome("yellow", 4);
         roll(run, 4);
         Assert.Equal("game-online-new", Engine.sceneName);
@@ -394,6 +396,8 @@ public class OnlineTests : IDisposable
         Assert.Equal("looser", text(run, "BoardOverPanel/thirdplace-trophy/Text"));
         Assert.Equal("green-won-circle", run.get<Image>("thirdplaceImage").sprite.name);
         Assert.False(shown(run, "fourthPlaceImage"));
+        run.type("tap gotoHome", "tap openOnlineMode", "wait 2");
+        Assert.Equal("1", text(run, "scroreText"));
     }
 
     [Fact]

@@ -132,12 +132,12 @@ public class Goti : MonoBehaviour
                 numberToFind = numberToFind - 52;
             }
 
-            // Tests the current totalMoves, not the total after the roll, so the target is the
-            // square the roll lands on only on the open track.
-            if (totalMoves == 56) {
+            // Tests the total after the roll, so a roll into the home column or home names that
+            // square.
+            if (totalMoves + diceValue == 56) {
                 obj.Append(color);
                 obj.Append("-final");
-            } else if (totalMoves > 50) {
+            } else if (totalMoves + diceValue > 50) {
                 obj.Append(color);
                 obj.Append(numberToFind);
             } else {
@@ -279,8 +279,11 @@ public class Goti : MonoBehaviour
                                             temp.killedStartPoint = GO.transform.position;
                                             temp.killedStartTime = Time.time;
                                             // The victim's first backward step goes one square
-                                            // down; square 1 gives 0, which has no block.
+                                            // down, wrapping from 1 to 52.
                                             temp.currentCubeNumber = temp.currentCubeNumber - 1;
+                                            if (temp.currentCubeNumber < 1) {
+                                                temp.currentCubeNumber = 52;
+                                            }
                                             temp.kileldEndPoint = GameObject.Find(""+temp.currentCubeNumber).transform.position;
 											temp.killed = true;
                                             temp.killingPlayer = player;
