@@ -182,13 +182,13 @@ public class DiceNetworked : Photon.MonoBehaviour {
         noOptionThanDice = true;
         GotiNetworked onlyGoti = null;
         for (int i = 0; i < 4; i++) {
-            GotiNetworked m = player.scripts[i];
-            if (m.canGotiRun() == true) {
+            GotiNetworked goti = player.scripts[i];
+            if (goti.canGotiRun() == true) {
                 if (noOptionThanDice == false && onlyGoti != null) {
                     onlyGoti = null;
                     break;
                 }
-                onlyGoti = m;
+                onlyGoti = goti;
                 noOptionThanDice = false;
             }
         }

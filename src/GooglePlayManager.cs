@@ -115,7 +115,7 @@ public class GooglePlayManager : MonoBehaviour
         float r = aux;
         float centerX = width / 2f;
         float centerY = height / 2f;
-        Vector2 pointo = new Vector2(centerX, centerY);
+        Vector2 center = new Vector2(centerX, centerY);
         Color[] sourceTexturePixels = sourceTexture.GetPixels(0, 0, width, height);
         Color[] destTexturePixels = new Color[width * height];
         for (int y = 0; y < height; y++)
@@ -124,7 +124,7 @@ public class GooglePlayManager : MonoBehaviour
             {
                 // GetPixels returns rows bottom to top, so a pixel sits at y * width + x.
                 int offset = y * width + x;
-                float distance = Vector2.Distance(new Vector2(x, y), pointo);
+                float distance = Vector2.Distance(new Vector2(x, y), center);
                 if (distance < r)
                 {
                     destTexturePixels[offset] = sourceTexturePixels[offset];

@@ -185,20 +185,20 @@ public class MainBoard : MonoBehaviour {
 		// The Go button is enabled only when every playing color has a non-blank name. Fields that
 		// are not found are skipped.
 		if (!init) {
-			bool allComputered = true;
+			bool allNamesEntered = true;
 			foreach (PlayerProps prop in PlayersHolder.playerList) {
 				if (prop.isPlaying) {
 					GameObject go = GameObject.Find ("Canvas/EnterNamePanel/Image/" + prop.color + "InputField");
 					if (go != null) {
 						if (go.GetComponent<InputField> ().text.Trim ().Length == 0) {
-							allComputered = false;
+							allNamesEntered = false;
 							break;
 						}
 					}
 				}
 			}
 
-			nameEnterGoButton.interactable = allComputered;
+			nameEnterGoButton.interactable = allNamesEntered;
 		}
 
 		// Runs once. Computer fields become "Computer 1", "Computer 2" in list order and are

@@ -15,7 +15,7 @@ public class PagingController : MonoBehaviour
     /// <summary>
     /// Starts true so the buttons are set up on the first frame.
     /// </summary>
-    private bool chanegd = true;
+    private bool changed = true;
 
     // Use this for initialization
     void Start()
@@ -26,9 +26,9 @@ public class PagingController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (chanegd)
+        if (changed)
         {
-            chanegd = false;
+            changed = false;
             if (currentImage < 2)
             {
                 previousButton.gameObject.SetActive(false);
@@ -55,7 +55,7 @@ public class PagingController : MonoBehaviour
     /// </summary>
     public void nextImage()
     {
-        chanegd = true;
+        changed = true;
         // The current page is hidden before the index moves, so exactly one page stays active.
         allImages[currentImage - 1].SetActive(false);
         currentImage = currentImage + 1;
@@ -65,7 +65,7 @@ public class PagingController : MonoBehaviour
 
     public void previousImage()
     {
-        chanegd = true;
+        changed = true;
         allImages[currentImage - 1].SetActive(false);
         currentImage = currentImage - 1;
         allImages[currentImage - 1].SetActive(true);

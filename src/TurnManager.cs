@@ -3,12 +3,12 @@ using UnityEngine;
 public class TurnManager : MonoBehaviour {
 
     public int currentNumber;
-    NetworkManager diceNetwork;
+    NetworkManager networkManager;
 
 	// Use this for initialization
 	void Start () {
         // Takes the first NetworkManager in the scene, or null if none.
-        diceNetwork = FindObjectOfType<NetworkManager>();
+        networkManager = FindObjectOfType<NetworkManager>();
 
     }
 	
