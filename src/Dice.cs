@@ -264,7 +264,7 @@ public class Dice : MonoBehaviour
                     // Acting on Began, not Ended, so a touch is handled once at the moment the
                     // finger lands.
                     if (touch.phase == TouchPhase.Began) {
-                        CheckTouch ((Vector3)touch.position, "ended", dicename);
+                        CheckTouch (touch.position, "ended", dicename);
                     }
                   
                 }
@@ -369,7 +369,7 @@ public class Dice : MonoBehaviour
 
                     done = true;
 
-                } catch (GotiExistOnBlockException ex) {
+                } catch (GotiExistOnBlockException) {
                     Debug.Log("reset called ");
                     // A six refused for its blocked target does not count towards three in a row.
                     if (generatedDiceNumber == 6 && sixCount <= 2) {

@@ -111,8 +111,7 @@ public class GooglePlayManager : MonoBehaviour
     {
         int width = sourceTexture.width;
         int height = sourceTexture.height;
-        float aux = width < height ? width / 2f : height / 2f;
-        float r = aux;
+        float r = width < height ? width / 2f : height / 2f;
         float centerX = width / 2f;
         float centerY = height / 2f;
         Vector2 center = new Vector2(centerX, centerY);
