@@ -234,7 +234,7 @@ public class Controller : MonoBehaviour
         // success, and a failure is just logged.
         if (Social.localUser.authenticated)
         {
-            PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+            PlayGamesPlatform.Instance.ShowLeaderboardUI(NetworkManager.LEADERBOARD_ID);
         }
         else
         {
@@ -243,7 +243,7 @@ public class Controller : MonoBehaviour
 
                 if (success)
                 {
-                    PlayGamesPlatform.Instance.ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+                    PlayGamesPlatform.Instance.ShowLeaderboardUI(NetworkManager.LEADERBOARD_ID);
                 }
                 else
                 {

@@ -42,7 +42,7 @@ public class ProfileScript : MonoBehaviour
     void loadScore()
     {
         ILeaderboard leaderBoard = PlayGamesPlatform.Instance.CreateLeaderboard();
-        leaderBoard.id = "YOUR_LEADERBOARD_ID";
+        leaderBoard.id = NetworkManager.LEADERBOARD_ID;
         // Restrict results to the signed-in player so only their entry comes back.
         leaderBoard.SetUserFilter(new string[] { Social.localUser.id });
         leaderBoard.LoadScores((ok) =>
