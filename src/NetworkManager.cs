@@ -93,7 +93,7 @@ public class NetworkManager : Photon.MonoBehaviour
 	private bool isInterstitialLoaded;
 	public const string LEADERBOARD_ID = "YOUR_LEADERBOARD_ID";
 	private bool listUpdatedOnce;
-	private bool boardOverCalcualted;
+	private bool boardOverCalculated;
 	private bool soundChanged;
 	public GameObject playerLeftPanel;
 	public GameObject playerLeftNotif;
@@ -272,9 +272,9 @@ public class NetworkManager : Photon.MonoBehaviour
 			boardOver = true;
 		}
 
-		// boardOverCalcualted makes the ranking below run only once, even though boardOver stays
+		// boardOverCalculated makes the ranking below run only once, even though boardOver stays
 		// true on every later frame.
-		if (boardOver && !boardOverCalcualted) {
+		if (boardOver && !boardOverCalculated) {
 
 			StartCoroutine(TakeSnapshot());
 
@@ -289,7 +289,7 @@ public class NetworkManager : Photon.MonoBehaviour
 				"blue",
 				"green"
 			};
-			boardOverCalcualted = true;
+			boardOverCalculated = true;
 
 
 			int count = 1;
@@ -776,9 +776,9 @@ public class NetworkManager : Photon.MonoBehaviour
 
 	void setCustomProperties (PhotonPlayer player, object key, object value)
 	{
-		var hasTable = new ExitGames.Client.Photon.Hashtable();
-		hasTable.Add(key, value);
-		player.SetCustomProperties(hasTable);
+		var hashtable = new ExitGames.Client.Photon.Hashtable();
+		hashtable.Add(key, value);
+		player.SetCustomProperties(hashtable);
 	}
 
 	/// <summary>
@@ -820,9 +820,9 @@ public class NetworkManager : Photon.MonoBehaviour
 	public void setRoomCustomProperties (object key, object value)
 	{
 		if (PhotonNetwork.room != null) {
-			var hasTable = new ExitGames.Client.Photon.Hashtable();
-			hasTable.Add(key, value);
-			PhotonNetwork.room.SetCustomProperties(hasTable);
+			var hashtable = new ExitGames.Client.Photon.Hashtable();
+			hashtable.Add(key, value);
+			PhotonNetwork.room.SetCustomProperties(hashtable);
 		}
 	}
 

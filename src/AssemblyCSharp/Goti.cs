@@ -112,9 +112,9 @@ public class Goti : MonoBehaviour
         mainBoardScript = GameObject.Find("holder").GetComponent<MainBoard>();
     }
 
-    private void runTurnLogic(bool continureCurrentTurn)
+    private void runTurnLogic(bool continueCurrentTurn)
     {
-        if (continureCurrentTurn) {
+        if (continueCurrentTurn) {
             player.currentTurn = true;
         } else {
             mainBoardScript.nextPlayer();
